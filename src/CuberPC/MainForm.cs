@@ -1762,7 +1762,7 @@ namespace BridaLor.CuberPC
             // Groups run from -1 (Status) to PuzzleTypeCount - 1 and wrap at both ends. Going back
             // from -1 lands on the last puzzle, and going forward from the last lands on Status.
             int puzzleTypeIndex = lastHighScoreGroupIndex;
-            if (clickType == HighScoreButtonClickType.Back) { puzzleTypeIndex--; }
+            if (clickType == HighScoreButtonClickType.Backward) { puzzleTypeIndex--; }
             else if (clickType == HighScoreButtonClickType.Forward) { puzzleTypeIndex++; }
 
             // Handle wrapping checks
