@@ -44,8 +44,8 @@ namespace BridaLor.CuberPC
 		private const string SettingsFileName = "Cuber PC.xml";
 
 		/// <summary>
-		/// CodeBase is a URI, so this directory comes back with a "file:\" prefix, which
-		/// GetSettingsFilePath strips.
+		/// CodeBase is a URI, so this directory comes back with a "file:\" prefix on Windows and a
+		/// "file:" prefix under Mono, which GetSettingsFilePath strips.
 		/// </summary>
 		private static readonly string BasePath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
 
@@ -56,6 +56,8 @@ namespace BridaLor.CuberPC
 			// remove url file prefix
 			if (path.StartsWith(@"file:\"))
 				path = path.Substring(6, path.Length-6);
+			else if (path.StartsWith("file:"))
+				path = path.Substring(5);
 
 			return path;
 		}
