@@ -101,6 +101,11 @@ namespace BridaLor.CuberPC.Tests
                 Assert.True(TestForm.CountColoured(form.Shot()) < start);
                 form.ClickMenu("Menu", "View", "Best-Fit View");
                 Assert.Equal(start, TestForm.CountColoured(form.Shot()));
+                form.Wheel(120);
+                Assert.True(TestForm.CountColoured(form.Shot()) > start);
+                form.Wheel(-120);
+                form.Wheel(-120);
+                Assert.True(TestForm.CountColoured(form.Shot()) < start);
             }
         }
 
@@ -146,6 +151,19 @@ namespace BridaLor.CuberPC.Tests
                 form.Aux.PerformClick();
                 Assert.Equal("Pause", form.Aux.Text);
                 Assert.Equal(0, TestForm.Count(form.Shot(), maroon));
+            }
+        }
+
+        [Fact]
+        public void LosingFocusPausesAGame()
+        {
+            using (TestForm form = TestForm.Start())
+            {
+                form.LoseFocus();
+                Assert.False(form.Aux.Enabled);
+                form.ClickMenu("Menu", "Scramble");
+                form.LoseFocus();
+                Assert.Equal("Resume", form.Aux.Text);
             }
         }
 

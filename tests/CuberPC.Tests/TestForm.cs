@@ -100,6 +100,16 @@ namespace BridaLor.CuberPC.Tests
             OnMouseUp(new MouseEventArgs(button, 1, to.X, to.Y, 0));
         }
 
+        public void Wheel(int delta)
+        {
+            OnMouseWheel(new MouseEventArgs(MouseButtons.None, 0, 0, 0, delta));
+        }
+
+        public void LoseFocus()
+        {
+            OnDeactivate(EventArgs.Empty);
+        }
+
         public void DoubleClickAt(Point p)
         {
             Cursor.Position = PointToScreen(p);
