@@ -255,9 +255,9 @@ namespace BridaLor.Graphics3D
             Vector4[] v = new Vector4[(steps + 1) * (steps + 1)];
             for (int i = 0; i <= steps; i++)
             {
+                float[] bu = Bernstein((float)i / steps);
                 for (int j = 0; j <= steps; j++)
                 {
-                    float[] bu = Bernstein((float)i / steps);
                     float[] bv = Bernstein((float)j / steps);
                     Vector4 point = Vector4.Empty;
                     for (int k = 0; k < 16; k++)
