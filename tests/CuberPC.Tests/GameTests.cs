@@ -62,7 +62,7 @@ namespace BridaLor.CuberPC.Tests
                 Assert.True(form.Item("Menu", "Puzzle", "3x3x3").Checked);
                 Bitmap shot = form.Shot();
                 foreach (Color side in new[] { Color.White, Color.Blue, Color.Red })
-                    Assert.True(TestForm.Count(shot, c => c.ToArgb() == side.ToArgb()) > 1000);
+                    Assert.True(TestForm.Count(shot, TestForm.Exactly(side)) > 1000);
             }
         }
 
@@ -144,7 +144,7 @@ namespace BridaLor.CuberPC.Tests
             using (TestForm form = TestForm.Start())
             {
                 form.ClickMenu("Menu", "Scramble");
-                Func<Color, bool> maroon = c => c.ToArgb() == Color.Maroon.ToArgb();
+                Func<Color, bool> maroon = TestForm.Exactly(Color.Maroon);
                 form.Aux.PerformClick();
                 Assert.Equal("Resume", form.Aux.Text);
                 Assert.True(TestForm.Count(form.Shot(), maroon) > 100);
@@ -279,7 +279,7 @@ namespace BridaLor.CuberPC.Tests
                 Assert.False(form.Item("Menu", "Options", "Thick Lines").Checked);
 
                 Point red = TestForm.Centre(shot, Color.Red);
-                Func<Color, bool> cyan = c => c.ToArgb() == Color.Cyan.ToArgb();
+                Func<Color, bool> cyan = TestForm.Exactly(Color.Cyan);
                 form.Press(red);
                 Assert.True(TestForm.Count(form.Shot(), cyan) > 50);
                 form.Drag(red, red);

@@ -117,14 +117,19 @@ namespace BridaLor.CuberPC.Tests
             OnDoubleClick(EventArgs.Empty);
         }
 
+        static FieldInfo PrivateField(string name)
+        {
+            return typeof(MainForm).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance);
+        }
+
         public T Field<T>(string name)
         {
-            return (T)typeof(MainForm).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(this);
+            return (T)PrivateField(name).GetValue(this);
         }
 
         public void SetField(string name, object value)
         {
-            typeof(MainForm).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(this, value);
+            PrivateField(name).SetValue(this, value);
         }
 
         /// <summary>
@@ -160,6 +165,14 @@ namespace BridaLor.CuberPC.Tests
             return Count(bitmap, c => !(c.R == c.G && c.G == c.B));
         }
 
+        /// <summary>
+        /// Matches pixels of exactly one colour.
+        /// </summary>
+        public static Func<Color, bool> Exactly(Color colour)
+        {
+            return c => c.ToArgb() == colour.ToArgb();
+        }
+
         public static int Count(Bitmap bitmap, Func<Color, bool> match, Rectangle? area = null)
         {
             Rectangle r = area ?? new Rectangle(0, 0, bitmap.Width, bitmap.Height);
@@ -176,10 +189,11 @@ namespace BridaLor.CuberPC.Tests
         /// </summary>
         public static Point Centre(Bitmap bitmap, Color colour)
         {
+            Func<Color, bool> match = Exactly(colour);
             long sx = 0, sy = 0, n = 0;
             for (int x = 0; x < bitmap.Width; x++)
                 for (int y = 0; y < bitmap.Height; y++)
-                    if (bitmap.GetPixel(x, y).ToArgb() == colour.ToArgb())
+                    if (match(bitmap.GetPixel(x, y)))
                     {
                         sx += x;
                         sy += y;
