@@ -101,16 +101,14 @@ namespace BridaLor.CuberPC
 				if (fi.Exists)
 				{
 					// deserialize xml
-					Stream stream = fi.OpenRead();
 					XmlSerializer serializer = new XmlSerializer(typeof(GameSettings));
 					XmlReaderSettings readerSettings = new XmlReaderSettings();
 					// DTDs are refused and external resolution is off, so the file cannot pull in
 					// other resources while being read.
 					readerSettings.DtdProcessing = DtdProcessing.Prohibit;
 					readerSettings.XmlResolver = null;
-					XmlReader reader = XmlReader.Create(stream, readerSettings);
-					gs = (GameSettings)serializer.Deserialize(reader);
-					stream.Close();
+					using (Stream stream = fi.OpenRead())
+						gs = (GameSettings)serializer.Deserialize(XmlReader.Create(stream, readerSettings));
 				}
 			}
 			catch (Exception)

@@ -59,6 +59,10 @@ namespace BridaLor.CuberPC.Tests
             settings = GameSettings.Load();
             Assert.Equal(1, settings.PuzzleTypeIndex);
             Assert.True(settings.FlagDisplayThickLines);
+
+            settings.PuzzleTypeIndex = 0;
+            settings.Save();
+            Assert.Equal(0, GameSettings.Load().PuzzleTypeIndex);
         }
     }
 }
