@@ -139,7 +139,7 @@ namespace BridaLor.CuberPC.Tests
         }
 
         [Fact]
-        public void PauseHidesTheGameAndResumeGoesOn()
+        public void PauseShowsThePanelOverTheGameAndResumeGoesOn()
         {
             using (TestForm form = TestForm.Start())
             {
@@ -311,6 +311,7 @@ namespace BridaLor.CuberPC.Tests
         [Fact]
         public void HowToPlayShowsTheHelpText()
         {
+            // MainForm itself, not TestForm: the help text is read from the assembly of GetType().
             System.IO.File.Delete(TestForm.SettingsPath);
             using (MainForm form = new MainForm())
             {
