@@ -182,20 +182,20 @@ namespace BridaLor.Graphics3D
 			x = Vector3.Cross(z, y);
 
 			R.M11 = y.X;
-			R.M21 = x.X;
-			R.M31 = z.X;
-			R.M41 = 0;
-			R.M12 = y.Y;
+			R.M12 = x.X;
+			R.M13 = z.X;
+			R.M14 = 0;
+			R.M21 = y.Y;
 			R.M22 = x.Y;
-			R.M32 = z.Y;
-			R.M42 = 0;
-			R.M13 = y.Z;
-			R.M23 = x.Z;
+			R.M23 = z.Y;
+			R.M24 = 0;
+			R.M31 = y.Z;
+			R.M32 = x.Z;
 			R.M33 = z.Z;
-			R.M43 = 0;
-			R.M14 = -Vector3.Dot(y, position);
-			R.M24 = -Vector3.Dot(x, position);
-			R.M34 = -Vector3.Dot(z, position);
+			R.M34 = 0;
+			R.M41 = -Vector3.Dot(y, position);
+			R.M42 = -Vector3.Dot(x, position);
+			R.M43 = -Vector3.Dot(z, position);
 			R.M44 = 1;
 
 			return R;
@@ -217,8 +217,8 @@ namespace BridaLor.Graphics3D
 			// Depth maps near to 0 and far to 1 after dividing by the copied z. With near 1 and
 			// far 10: z=1 gives (10/9 - 10/9)/1 = 0, and z=10 gives (100/9 - 10/9)/10 = 1. Near
 			// must differ from far.
-			R.M13 = 0; R.M23 = 0; R.M33 = far / ra; R.M43 = 1;
-			R.M14 = 0; R.M24 = 0; R.M34 = -near * far / ra; R.M44 = 0;
+			R.M13 = 0; R.M23 = 0; R.M33 = far / ra; R.M43 = -near * far / ra;
+			R.M14 = 0; R.M24 = 0; R.M34 = 1; R.M44 = 0;
 
 			return R;
 		}
@@ -233,8 +233,8 @@ namespace BridaLor.Graphics3D
 			R.M12 = 0; R.M22 = 2 / height; R.M32 = 0; R.M42 = 0;
 			// Depth maps linearly, near to 0 and far to 1: (z - near)/(far - near). Width and
 			// height must be non-zero.
-			R.M13 = 0; R.M23 = 0; R.M33 = 1f / ra; R.M43 = 0;
-			R.M14 = 0; R.M24 = 0; R.M34 = -near / ra; R.M44 = 1;
+			R.M13 = 0; R.M23 = 0; R.M33 = 1f / ra; R.M43 = -near / ra;
+			R.M14 = 0; R.M24 = 0; R.M34 = 0; R.M44 = 1;
 			
 			return R;
 		}

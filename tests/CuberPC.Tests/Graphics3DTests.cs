@@ -25,6 +25,11 @@ namespace BridaLor.CuberPC.Tests
             Vector4 p = new Vector4(1, 1, 1, 1);
             Near(new Vector4(3, 4, 5, 1), Vector4.Transform(p, Matrix.Translate(1, 2, 3) * Matrix.Scale(2, 2, 2)));
             Near(new Vector4(4, 6, 8, 1), Vector4.Transform(p, Matrix.Scale(2, 2, 2) * Matrix.Translate(1, 2, 3)));
+            // Moved to (1, 2, 0), seen from 10 along -Z, then W carries the depth for the divide.
+            Matrix view = Matrix.View(new Vector3(0, 0, -10), Vector3.Zero, Vector3.UnitY);
+            Matrix projection = Matrix.Perspective((float)Math.PI / 2, 1, 1, 10);
+            Near(new Vector4(1, 2, 10, 10), Vector4.Transform(new Vector4(0, 0, 0, 1), projection * view * Matrix.Translate(1, 2, 0)));
+            Near(new Vector4(0.1f, 0.2f, 1, 1), Vector4.Transform(new Vector4(0, 0, 0, 1), Matrix.Orthographic(20, 20, 1, 10) * view * Matrix.Translate(1, 2, 0)));
         }
 
         [Fact]
@@ -69,18 +74,24 @@ namespace BridaLor.CuberPC.Tests
             front.Transform(Matrix.Translate(0, 0, 5));
             front.Faces[4].FillColor = Color.Red;
             Mesh back = Mesh.CreateCube(4);
+            // Off to the left, turned over so that its first four vertices make the side it shows.
+            Mesh side = Mesh.CreateCube(4);
+            side.Transform(Matrix.Translate(-6, 0, 0) * Matrix.RotateX((float)Math.PI));
             RendererGDI renderer = new RendererGDI();
-            renderer.Meshes = new[] { front, back };
+            renderer.Meshes = new[] { side, front, back };
             using (Bitmap bitmap = new Bitmap(100, 100))
             using (Graphics g = Graphics.FromImage(bitmap))
             {
                 renderer.Draw(g);
                 Assert.Equal(Color.Red.ToArgb(), bitmap.GetPixel(50, 50).ToArgb());
+                // The game outlines the face it picked, and the next pick must still find the rest.
+                renderer.DrawPolygonHighlight(g, front.Faces[4].Indices.Select(i => front.Vertices[i]).ToArray(), RendererGDI.HighlightStyle.Primary);
             }
             HitTestArgs hit = renderer.Pick(50, 50);
             Assert.Same(front, hit.Mesh);
             Assert.Same(front.Faces[4], hit.Face);
             Assert.Equal(4, hit.VertexIndex);
+            Assert.Same(side.Faces[5], renderer.Pick(20, 50).Face);
             Assert.Null(renderer.Pick(2, 2));
         }
 
