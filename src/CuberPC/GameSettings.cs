@@ -71,14 +71,12 @@ namespace BridaLor.CuberPC
 			try
 			{
 				// open file
-				Stream stream = File.Create(GetSettingsFilePath());
-
-				// serialize the object to xml
-				XmlSerializer deserializer = new XmlSerializer(typeof(GameSettings));
-				deserializer.Serialize(stream, this);
-
-				// close the file
-				stream.Close();
+				using (Stream stream = File.Create(GetSettingsFilePath()))
+				{
+					// serialize the object to xml
+					XmlSerializer deserializer = new XmlSerializer(typeof(GameSettings));
+					deserializer.Serialize(stream, this);
+				}
 			}
 			catch (Exception)
 			{ }

@@ -176,13 +176,13 @@ namespace BridaLor.CuberPC
 
             // Setup Puzzle
             PuzzleTypes puzzleType = PuzzleTypes.Cube_3x3x3;
-            // A saved index outside the known types falls back to the 3x3x3 puzzle. The setting
-            // itself is not corrected, so code that reads PuzzleTypeIndex later still sees the bad
-            // value.
+            // A saved index outside the known types falls back to the 3x3x3 puzzle, and the
+            // setting is corrected to match, since the menu, scores and solved flags read it.
             if (settings.PuzzleTypeIndex >= 0 && settings.PuzzleTypeIndex < PuzzleTypeCount)
             {
                 puzzleType = (PuzzleTypes)settings.PuzzleTypeIndex;
             }
+            settings.PuzzleTypeIndex = (int)puzzleType;
 
             // Setup menu
             InitMenu();
@@ -1432,6 +1432,10 @@ namespace BridaLor.CuberPC
 
                 // Create "2x Tap Zoom In/Out" sub-menu
                 menuItem = new MenuItem(); menuItem.Text = "2x Tap Zoom In/Out"; menuItem.Checked = enableDoubleClickZoom; menuItem.Click += Menu_Click;
+                parent2.MenuItems.Add(menuItem);
+
+                // Create "Automatic Pause" sub-menu
+                menuItem = new MenuItem(); menuItem.Text = "Automatic Pause"; menuItem.Checked = autoPause; menuItem.Click += Menu_Click;
                 parent2.MenuItems.Add(menuItem);
 
                 // Create "-" sub-menu
