@@ -74,8 +74,8 @@ namespace BridaLor.CuberPC
 				using (Stream stream = File.Create(GetSettingsFilePath()))
 				{
 					// serialize the object to xml
-					XmlSerializer deserializer = new XmlSerializer(typeof(GameSettings));
-					deserializer.Serialize(stream, this);
+					XmlSerializer serializer = new XmlSerializer(typeof(GameSettings));
+					serializer.Serialize(stream, this);
 				}
 			}
 			catch (Exception)

@@ -39,7 +39,7 @@ namespace BridaLor.CuberPC
 		/// <summary>
 		///		Called when a signed-up user clicks on the button and wants to be notified.
 		/// </summary>
-        private HighScoreButtonClickHandler h;
+        private HighScoreButtonClickHandler highScoreButtonClick;
         /// <summary>
         /// Add and remove are synchronized, so handlers can be attached or detached from other
         /// threads without losing one another.
@@ -47,11 +47,11 @@ namespace BridaLor.CuberPC
         public event HighScoreButtonClickHandler HighScoreButtonClick {
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
             add {
-                h = h + value;
+                highScoreButtonClick = highScoreButtonClick + value;
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
             remove {
-                h = h - value;
+                highScoreButtonClick = highScoreButtonClick - value;
             }
         }
 
@@ -70,28 +70,28 @@ namespace BridaLor.CuberPC
 			int cw = ClientSize.Width;
 			int ch = ClientSize.Height;
 			int bw = 32;
-			int ew = 32;
+			int bh = 32;
             
 			// fonts and colors
 			Font titleFont	= new Font(base.Font.Name, 14, FontStyle.Bold);
 			Font headFont	= new Font(base.Font.Name, 12, FontStyle.Underline);
 			Font dataFont	= new Font(base.Font.Name, 12, FontStyle.Regular);
 
+			Color backColorTitle	= Color.Black;
+			Color textColorTitle	= Color.Silver;
+			Color backColorBtn	= Color.Silver;
 			Color textColorBtn	= Color.Black;
-			Color textColorNT	= Color.Silver;
-			Color textColorNS	= Color.Silver;
-			Color backColorBtn	= Color.Black;
 			Color backColorLC	= Color.Black;
 			Color foreColorLC	= Color.CornflowerBlue;
             
 			// the 'Best Time Left' button
 			this.buttonLeft				= new Button();
-			this.buttonLeft.Size		= new Size(bw, ew);
+			this.buttonLeft.Size		= new Size(bw, bh);
 			this.buttonLeft.Location	= new Point(BdrX, BdrY);
 			this.buttonLeft.Text		= "<";
 			this.buttonLeft.Font		= titleFont;
-			this.buttonLeft.BackColor	= textColorNS;
-			this.buttonLeft.ForeColor	= backColorBtn;
+			this.buttonLeft.BackColor	= backColorBtn;
+			this.buttonLeft.ForeColor	= textColorBtn;
 			this.buttonLeft.Anchor		= AnchorStyles.Top | AnchorStyles.Left;
             
 			this.buttonLeft.Click += new System.EventHandler(this.HighScoresButton_Click);
@@ -99,12 +99,12 @@ namespace BridaLor.CuberPC
             
 			// the 'Best Time Right' button
 			this.buttonRight			= new Button();
-			this.buttonRight.Size		= new Size(bw, ew);
+			this.buttonRight.Size		= new Size(bw, bh);
 			this.buttonRight.Location	= new Point(cw-bw-BdrX, BdrY);
 			this.buttonRight.Text		= ">";
 			this.buttonRight.Font		= titleFont;
-			this.buttonRight.BackColor	= textColorNS;
-			this.buttonRight.ForeColor	= backColorBtn;
+			this.buttonRight.BackColor	= backColorBtn;
+			this.buttonRight.ForeColor	= textColorBtn;
 			this.buttonRight.Anchor		= AnchorStyles.Top | AnchorStyles.Right;
             
 			this.buttonRight.Click += new System.EventHandler(this.HighScoresButton_Click);
@@ -114,13 +114,13 @@ namespace BridaLor.CuberPC
 			this.labelTitle				= new Label();
 			// The title fills the gap between the two buttons with a border on each side. At 240
 			// wide: 240 - 64 - 32 = 144 px, starting at x = 32 + 16 = 48.
-			this.labelTitle.Size		= new Size(cw-2*bw-4*BdrX, ew);
+			this.labelTitle.Size		= new Size(cw-2*bw-4*BdrX, bh);
 			this.labelTitle.Location	= new Point(bw+2*BdrX, BdrY);
 			this.labelTitle.Text		= this.highScoreTitleText;
 			this.labelTitle.TextAlign	= ContentAlignment.TopCenter;
 			this.labelTitle.Font		= titleFont;
-			this.labelTitle.BackColor	= textColorBtn;
-			this.labelTitle.ForeColor	= textColorNT;
+			this.labelTitle.BackColor	= backColorTitle;
+			this.labelTitle.ForeColor	= textColorTitle;
 			this.labelTitle.Anchor		= AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
 			this.labelTitle.Parent = this;
 
@@ -152,20 +152,20 @@ namespace BridaLor.CuberPC
 			// auto size parameters
 			int cw = ClientSize.Width, ch = ClientSize.Height;
 
-			int cmw = cw - 2*8;// client max width
+			int cmw = cw - 2*BdrX;// client max width
 			int soh = 20;// score control height
 			// Score rows start one border below the title. At the default size: 8 + 32 + 8 = 48.
-			int fth = this.labelTitle.Bottom + 8;// fourth text control y
+			int scoreTop = this.labelTitle.Bottom + BdrY;// first score control y
 			// This is the spare gap between rows, which spreads the six rows over the remaining
 			// height. At 240 high: (240 - 48)/6 - 20 = 12 px. It goes negative on short panels, so
 			// rows then overlap.
-			int aw = ((ch - fth)/6)-soh;
+			int rowGap = ((ch - scoreTop)/ScoreCount)-soh;
 
 			// position all labels
 			for (int i=0;i<ScoreCount;i++)
 			{
 				labelScores[i].Size = new Size(cmw, soh);
-				labelScores[i].Location = new Point(8, fth+(soh+aw)*i);
+				labelScores[i].Location = new Point(BdrX, scoreTop+(soh+rowGap)*i);
 			}
 
 			this.ResumeLayout();
@@ -190,14 +190,14 @@ namespace BridaLor.CuberPC
 			if (sender == this.buttonLeft)
 			{
 				// raise event
-				if (h != null)
-					h(this, HighScoreButtonClickType.Backward);
+				if (highScoreButtonClick != null)
+					highScoreButtonClick(this, HighScoreButtonClickType.Backward);
 			}
 			else if (sender == this.buttonRight)
 			{
 				// raise event
-				if (h != null)
-					h(this, HighScoreButtonClickType.Forward);
+				if (highScoreButtonClick != null)
+					highScoreButtonClick(this, HighScoreButtonClickType.Forward);
 			}
 		}
 
