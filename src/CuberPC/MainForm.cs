@@ -1049,7 +1049,7 @@ namespace BridaLor.CuberPC
                             crossVec.Normalize();
 
                             // Select the layer to rotate around the picked face
-                            Vector4 firstPick = lastPickObj.Mesh.GetCentriod(lastPickObj.Face.Indices);
+                            Vector4 firstPick = lastPickObj.Mesh.GetCentroid(lastPickObj.Face.Indices);
                             // The returned value is the angle of one quarter step for this layer,
                             // which OnMouseUp uses to snap the drop.
                             currLayerRotationAngle = puzzle.SetRotationLayer(crossVec, firstPick);

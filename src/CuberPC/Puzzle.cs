@@ -293,7 +293,7 @@ namespace BridaLor.CuberPC {
             float maxZ = float.MinValue;
 
             for (int c = 0; c < layerCubes.Count; c++) {
-                Vector4 centroid = layerCubes[c].CubeMesh.GetCentriod();
+                Vector4 centroid = layerCubes[c].CubeMesh.GetCentroid();
                 if (centroid.X < minX) {
                     minX = centroid.X;
                 }
@@ -337,7 +337,7 @@ namespace BridaLor.CuberPC {
             Plane qn = new Plane(extendRight, Vector3.Zero);
 
             for (int i = 0; i < layerCubes.Count; i++) {
-                Vector4 p = layerCubes[i].CubeMesh.GetCentriod();
+                Vector4 p = layerCubes[i].CubeMesh.GetCentroid();
                 // Centroids lying on a dividing plane count as behind it, so a centre column is
                 // always grouped on one side.
                 bool pt = pn.IsPointInFront(p.X, p.Y, p.Z);
@@ -436,7 +436,7 @@ namespace BridaLor.CuberPC {
 
                     // The layer plane goes through the face centre, which lies at a cube's
                     // mid-depth along the turn axis and so cuts a single slice.
-                    Vector4 faceCentroid = c.CubeMesh.GetCentriod(f.Indices);
+                    Vector4 faceCentroid = c.CubeMesh.GetCentroid(f.Indices);
 
                     // Build the layer to rotate
                     float maxRotationAngle = SetRotationLayer(perpendicularNormal, faceCentroid);
@@ -580,7 +580,7 @@ namespace BridaLor.CuberPC {
 
                 ArrayList faces = new ArrayList();
                 for (int f = 0; f < cubeMesh.Faces.Length; f++) {
-                    Vector4 centroid = cubeMesh.GetCentriod(cubeMesh.Faces[f].Indices);
+                    Vector4 centroid = cubeMesh.GetCentroid(cubeMesh.Faces[f].Indices);
 
                     switch (mode) {
                         case PuzzleFaceMode.Default:

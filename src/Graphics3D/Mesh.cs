@@ -50,17 +50,17 @@ namespace BridaLor.Graphics3D
             }
         }
 
-        public Vector4 GetCentriod()
+        public Vector4 GetCentroid()
         {
             int[] indices = new int[vertices.Length];
             for (int i = 0; i < indices.Length; i++)
             {
                 indices[i] = i;
             }
-            return GetCentriod(indices);
+            return GetCentroid(indices);
         }
 
-        public Vector4 GetCentriod(int[] indices)
+        public Vector4 GetCentroid(int[] indices)
         {
             Vector4 sum = Vector4.Empty;
             for (int i = 0; i < indices.Length; i++)

@@ -166,10 +166,7 @@ namespace BridaLor.Graphics3D
 
             // The cache is keyed only by color. Brushes and pens are kept for the renderer's
             // lifetime and are not disposed here.
-            if (brushCache.TryGetValue(color, out brush))
-            {
-            }
-            else
+            if (!brushCache.TryGetValue(color, out brush))
             {
                 // This brush does not already exist, so create it and store it 
                 // in the cache
@@ -186,10 +183,7 @@ namespace BridaLor.Graphics3D
             // Retrieve the cached pen if available.
             Pen pen;
 
-            if (penCache.TryGetValue(color, out pen))
-            {
-            }
-            else
+            if (!penCache.TryGetValue(color, out pen))
             {
                 // This pen does not already exist, so create it and store it 
                 // in the cache
@@ -255,11 +249,11 @@ namespace BridaLor.Graphics3D
         {
             // Determines the total nummber of faces
             int faceCount = 0;
-            int meshCount;
-            for (meshCount = 0; meshCount < meshes.Length; meshCount++)
+            int meshIndex;
+            for (meshIndex = 0; meshIndex < meshes.Length; meshIndex++)
             {
                 // Meshes must not be null, and every mesh must have Faces and Vertices arrays.
-                faceCount += meshes[meshCount].Faces.Length;
+                faceCount += meshes[meshIndex].Faces.Length;
             }
 
             // Initialize the list of ordered faces
@@ -268,18 +262,18 @@ namespace BridaLor.Graphics3D
             // Populate the orderedFaces array
             int faceIndex = 0;
             int vertOffset = 0;
-            for (meshCount = 0; meshCount < meshes.Length; meshCount++)
+            for (meshIndex = 0; meshIndex < meshes.Length; meshIndex++)
             {
-                for (int nFace = 0; nFace < meshes[meshCount].Faces.Length; nFace++)
+                for (int nFace = 0; nFace < meshes[meshIndex].Faces.Length; nFace++)
                 {
                     ref FaceInfo fInfo = ref orderedFaces[faceIndex + nFace];
                     // Example: mesh 0 with 8 vertices and 6 faces, then mesh 1 with 4 vertices and
                     // 4 faces. That gives 10 entries, mesh 1's entries get VertOffset 8, and
                     // transformed gets length 12.
-                    fInfo = new FaceInfo(meshCount, nFace, vertOffset);
+                    fInfo = new FaceInfo(meshIndex, nFace, vertOffset);
                 }
-                faceIndex += meshes[meshCount].Faces.Length;
-                vertOffset += meshes[meshCount].Vertices.Length;
+                faceIndex += meshes[meshIndex].Faces.Length;
+                vertOffset += meshes[meshIndex].Vertices.Length;
             }
 
             // Create the transformed vertices array
@@ -485,7 +479,7 @@ namespace BridaLor.Graphics3D
                 if (displayFaceNormals)
                 {
                     // Calculate the normal's endpoint
-                    Vector4 nBegin = mesh.GetCentriod(face.Indices);
+                    Vector4 nBegin = mesh.GetCentroid(face.Indices);
                     // The normal is added in model space before the World transform, so scaling in
                     // World changes the drawn length.
                     Vector4 nEnd = nBegin + face.Normal;
@@ -514,7 +508,7 @@ namespace BridaLor.Graphics3D
                 long timer2 = System.Diagnostics.Stopwatch.GetTimestamp();
                 // Measures only the work in this Draw call, in milliseconds. Example: 0.004 s is 4
                 // ms, which shows as 250.0. A zero delta would give infinity.
-                float delta = (float)(timer2 - timer1) / (float)System.Diagnostics.Stopwatch.Frequency * 1000f;
+                float delta = (float)(timer2 - timer1) / System.Diagnostics.Stopwatch.Frequency * 1000f;
                 float fps = 1000f / delta;
                 // Format the fps value to the desired precision
                 string result = string.Format("{0:F1}", fps);
@@ -613,7 +607,6 @@ namespace BridaLor.Graphics3D
                         Mesh mesh = meshes[orderedFaces[i].MeshIndex];
                         Face face = mesh.Faces[orderedFaces[i].FaceIndex];
 
-                        // The face's index within its mesh is passed as the third argument.
                         htArgs = new HitTestArgs(mesh, face, orderedFaces[i].FaceIndex);
                         break;
                     }
@@ -688,7 +681,7 @@ namespace BridaLor.Graphics3D
             }
 
             // An odd number of crossings to the right means the point is inside.
-            return (hits % 2 == 0) ? false : true;
+            return hits % 2 != 0;
         }
 
         /// <summary>
@@ -722,7 +715,7 @@ namespace BridaLor.Graphics3D
     {
         private Mesh mesh;
         private Face face;
-        private int vertex;
+        private int faceIndex;
 
         #region Public Properties
 
@@ -736,18 +729,18 @@ namespace BridaLor.Graphics3D
             get { return face; }
         }
 
-        public int VertexIndex
+        public int FaceIndex
         {
-            get { return vertex; }
+            get { return faceIndex; }
         }
 
         #endregion Public Properties
 
-        public HitTestArgs(Mesh mesh, Face face, int vertexIndex)
+        public HitTestArgs(Mesh mesh, Face face, int faceIndex)
         {
             this.mesh = mesh;
             this.face = face;
-            this.vertex = vertexIndex;
+            this.faceIndex = faceIndex;
         }
     }
 }

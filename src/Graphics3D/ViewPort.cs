@@ -141,9 +141,9 @@ namespace BridaLor.Graphics3D
             // Effectively the same as the Matrix-based approach in the book but
             // specific to the viewport.
             // Calculate the appropriate scale transform
-            float xScale = (float)this.WindowWidth / (float)this.ViewWidth;
+            float xScale = this.WindowWidth / this.ViewWidth;
             // negative because the windows coords are upside down
-            float yScale = -((float)this.WindowHeight / (float)this.ViewHeight);
+            float yScale = -(this.WindowHeight / this.ViewHeight);
             // Calculate the appropriate offset
             float xOffset = this.WindowWidth / 2 + this.WindowX;
             // The offset is the window centre, so view (0,0) always lands in the middle of the
@@ -171,9 +171,9 @@ namespace BridaLor.Graphics3D
             // Effectively the inverse of the method abov
             // (but specific to the viewport)
             // Calculate the appropriate scale transform
-            float xScale = (float)this.WindowWidth / (float)this.ViewWidth;
+            float xScale = this.WindowWidth / this.ViewWidth;
             // negative because the windows coords are upside down
-            float yScale = -((float)this.WindowHeight / (float)this.ViewHeight);
+            float yScale = -(this.WindowHeight / this.ViewHeight);
             // Calculate the appropriate offset
             float xOffset = this.WindowWidth / 2 + this.WindowX;
             float yOffset = this.WindowHeight / 2 + this.WindowY;

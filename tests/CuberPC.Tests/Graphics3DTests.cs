@@ -90,7 +90,7 @@ namespace BridaLor.CuberPC.Tests
             HitTestArgs hit = renderer.Pick(50, 50);
             Assert.Same(front, hit.Mesh);
             Assert.Same(front.Faces[4], hit.Face);
-            Assert.Equal(4, hit.VertexIndex);
+            Assert.Equal(4, hit.FaceIndex);
             Assert.Same(side.Faces[5], renderer.Pick(20, 50).Face);
             Assert.Null(renderer.Pick(2, 2));
         }
@@ -105,12 +105,12 @@ namespace BridaLor.CuberPC.Tests
             {
                 Face face = cube.Faces[i];
                 Assert.Equal(normals[i], face.Normal);
-                Near(normals[i] + new Vector4(0, 0, 0, 1), cube.GetCentriod(face.Indices));
+                Near(normals[i] + new Vector4(0, 0, 0, 1), cube.GetCentroid(face.Indices));
                 Vector4 a = cube.Vertices[face.Indices[1]] - cube.Vertices[face.Indices[0]];
                 Vector4 b = cube.Vertices[face.Indices[2]] - cube.Vertices[face.Indices[1]];
                 Assert.Equal(0f, a.X * b.X + a.Y * b.Y + a.Z * b.Z);
             }
-            Near(new Vector4(0, 0, 0, 1), cube.GetCentriod());
+            Near(new Vector4(0, 0, 0, 1), cube.GetCentroid());
         }
 
         [Fact]
@@ -123,7 +123,7 @@ namespace BridaLor.CuberPC.Tests
                 Assert.All(mesh.Faces, f =>
                 {
                     Assert.Equal(3, f.Indices.Length);
-                    Vector4 c = mesh.GetCentriod(f.Indices);
+                    Vector4 c = mesh.GetCentroid(f.Indices);
                     Assert.True(f.Normal.X * c.X + f.Normal.Y * c.Y + f.Normal.Z * c.Z > 0);
                 });
             }
