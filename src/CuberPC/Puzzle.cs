@@ -26,14 +26,14 @@ namespace BridaLor.CuberPC {
         int sizeZ;
         Mesh[] lastMeshes;
         Vector4 lastRotationLayerNormal;
-        List<PuzzleCube> cubes = new List<Puzzle.PuzzleCube>();
+        List<PuzzleCube> cubes = new List<PuzzleCube>();
 
         float cubeSize = 5.0f;
         static readonly Vector4[] FaceNormals = new Vector4[] { Vector4.UnitX, -Vector4.UnitX, Vector4.UnitY, -Vector4.UnitY, Vector4.UnitZ, -Vector4.UnitZ };
         static readonly Color[] FaceColors = new Color[6];
 
-        List<PuzzleCube> rotationLayer = new List<Puzzle.PuzzleCube>();
-        List<PuzzleCube> tempAdjacentLayer = new List<Puzzle.PuzzleCube>();
+        List<PuzzleCube> rotationLayer = new List<PuzzleCube>();
+        List<PuzzleCube> tempAdjacentLayer = new List<PuzzleCube>();
 
         public PuzzleFaceMode PuzzleMode {
             get { return puzzleMode; }
@@ -258,8 +258,6 @@ namespace BridaLor.CuberPC {
         bool IsCubeOnPlane(PuzzleCube cube, Plane plane) {
             // A vertex exactly on the plane counts as behind it; a cube touching the plane only at
             // a face is not selected.
-            bool result = false;
-
             bool isFront = false;
             bool isBack = false;
             bool partiallyFilledLayer = false;
@@ -276,11 +274,7 @@ namespace BridaLor.CuberPC {
                 }
             }
 
-            if (partiallyFilledLayer) {
-                result = true;
-            }
-
-            return result;
+            return partiallyFilledLayer;
         }
 
         // Calculates width & height of a layer as a factor of cubeSize based on min/max x, y, z of the cube centroids.
@@ -410,7 +404,7 @@ namespace BridaLor.CuberPC {
 
         // Called to scramble the puzzle a few times after its first loaded, selecting rotation layers and spinning them.
         public void ScramblePuzzle(int moveCount) {
-            Random r = new System.Random();
+            Random r = new Random();
 
             for (int i = 0; i < moveCount; i++) {
                 // Choose some random cube
@@ -467,22 +461,22 @@ namespace BridaLor.CuberPC {
             }
 
             // Check all 6 faces
-            for(int x = 0; x < FaceNormals.Length; x++) {
+            for(int side = 0; side < FaceNormals.Length; side++) {
                 // Check every cube
-                for(int y = 0; y < cubes.Count; y++) {
-                    PuzzleCube c = cubes[y];
-                    for(int z = 0; z < c.CubeMesh.Faces.Length; z++) {
+                for(int cubeIndex = 0; cubeIndex < cubes.Count; cubeIndex++) {
+                    PuzzleCube c = cubes[cubeIndex];
+                    for(int f = 0; f < c.CubeMesh.Faces.Length; f++) {
                         // See if the face normals match
-                        if (c.CubeMesh.Faces[z].Normal == FaceNormals[x]) {
+                        if (c.CubeMesh.Faces[f].Normal == FaceNormals[side]) {
                             // If we haven't written the color yet, write it
-                            if (FaceColors[x].IsEmpty) {
-                                FaceColors[x] = c.CubeMesh.Faces[z].FillColor;
+                            if (FaceColors[side].IsEmpty) {
+                                FaceColors[side] = c.CubeMesh.Faces[f].FillColor;
                                 // The break moves on to the next cube; each cube has at most one
                                 // face per outward direction.
                                 break;
                             }
                             // If it matches the already discovered color, move onto the next cube
-                            else if (c.CubeMesh.Faces[z].FillColor == FaceColors[x]) {
+                            else if (c.CubeMesh.Faces[f].FillColor == FaceColors[side]) {
                                 break;
                             }
                             // If not but the normals do, we have cubes that don't match and the puzzle's not solved
