@@ -345,7 +345,7 @@ namespace BridaLor.CuberPC
             // mouse first.
             while (rollTime < rollTimeMax)
             {
-                float angle = ((float)rollTime / (float)rollTimeMax) * cycleMax;
+                float angle = ((float)rollTime / rollTimeMax) * cycleMax;
 
                 // Each frame starts again from the saved camera, so the rotation is absolute and
                 // errors do not build up.
@@ -966,10 +966,10 @@ namespace BridaLor.CuberPC
                 return;
             }
 
-            Point mouseCurr = new Point(e.X - mouseLast.X, e.Y - mouseLast.Y);
+            Point mouseDelta = new Point(e.X - mouseLast.X, e.Y - mouseLast.Y);
 
             // Invalid stuffs
-            if (mouseCurr.IsEmpty || e.Button == MouseButtons.None)
+            if (mouseDelta.IsEmpty || e.Button == MouseButtons.None)
             {
                 return;
             }
@@ -983,8 +983,8 @@ namespace BridaLor.CuberPC
                 if (lastPickObj == null)
                 {
                     // Rotate Cube
-                    float angleY = (float)((mouseCurr.X / (ClientSize.Width / 2.0f)) * Math.PI * 2.0f);
-                    float angleX = (float)((mouseCurr.Y / (ClientSize.Height / 2.0f)) * Math.PI * 2.0f);
+                    float angleY = (float)((mouseDelta.X / (ClientSize.Width / 2.0f)) * Math.PI * 2.0f);
+                    float angleX = (float)((mouseDelta.Y / (ClientSize.Height / 2.0f)) * Math.PI * 2.0f);
                     Matrix rotMatrix = Matrix.RotateY(angleY);
                     camera.Transform(rotMatrix);
                     rotMatrix = Matrix.RotateX(angleX);
@@ -1025,12 +1025,12 @@ namespace BridaLor.CuberPC
                         Vector4 delta = Vector4.Empty;
 
                         // 0.2f is for deviation leeway
-                        if (((float)Math.Abs(delta_01) + 0.2f) > 1.0f)
+                        if ((Math.Abs(delta_01) + 0.2f) > 1.0f)
                         {
                             delta = edgeVerts[1] - edgeVerts[0];
                             activeLayerScreenDirection = vec01;
                         }
-                        else if (((float)Math.Abs(delta_12) + 0.2f) > 1.0f)
+                        else if ((Math.Abs(delta_12) + 0.2f) > 1.0f)
                         {
                             delta = edgeVerts[2] - edgeVerts[1];
                             activeLayerScreenDirection = vec12;
@@ -1074,7 +1074,7 @@ namespace BridaLor.CuberPC
                         float projectProduct = dotProduct * offsetLength;
 
                         // Compute conversion to radians for rotation
-                        float scalarToRadians = (float)((Math.PI * 2.0f) / (float)(Math.Min(ClientSize.Width, ClientSize.Height)));
+                        float scalarToRadians = (float)((Math.PI * 2.0f) / Math.Min(ClientSize.Width, ClientSize.Height));
 
                         // Compute angle matching magnitude along screen axis
                         float totalAngle = !offset.IsEmpty ? (projectProduct * scalarToRadians) : 0.0f;
@@ -1122,7 +1122,7 @@ namespace BridaLor.CuberPC
                 float projectProduct = dotProduct * offsetLength;
 
                 // Compute conversion to radians for rotation
-                float scalarToRadians = (float)((Math.PI * 2.0f) / (float)(Math.Min(ClientSize.Width, ClientSize.Height)));
+                float scalarToRadians = (float)((Math.PI * 2.0f) / Math.Min(ClientSize.Width, ClientSize.Height));
 
                 // Compute angle matching magnitude along screen axis
                 float currAngle = !offset.IsEmpty ? (projectProduct * scalarToRadians) : 0.0f;
@@ -1158,7 +1158,7 @@ namespace BridaLor.CuberPC
                 // the final state afterwards.
                 while (tickCountCurrent < maxDelta)
                 {
-                    float angle = ((float)tickCountCurrent / (float)maxDelta) * delta;
+                    float angle = ((float)tickCountCurrent / maxDelta) * delta;
                     puzzle.SetRotationDisplay(currAngle + angle);
                     Refresh();
                     tickCountCurrent = Environment.TickCount - tickCountBegin;
