@@ -317,21 +317,13 @@ namespace BridaLor.Graphics3D
           Vector4[] polyVerts, HighlightStyle style)
         {
             // Draw must have run first so that transformed exists. Nothing is drawn unless
-            // transformed holds at least as many vertices as polyVerts. The projected corners go
-            // into an array of their own, so Pick still finds the positions Draw left.
+            // transformed holds at least as many vertices as polyVerts. Project puts the window
+            // positions into an array of its own, so Pick still finds the positions Draw left.
             if (transformed.Length >= polyVerts.Length)
             {
-                // Create a projection matrix
-                Matrix projMatrix = camera.GetViewMatrix();
-                Vector4[] projected = new Vector4[polyVerts.Length];
-                // Apply the projection to the vertices
-                for (int i = 0; i < polyVerts.Length; i++)
-                {
-                    ref Vector4 target = ref projected[i];
-                    // No World transform is applied here, so polyVerts must already be in world
-                    // coordinates.
-                    target = Vector4.Transform(polyVerts[i], projMatrix);
-                }
+                // No World transform is applied here, so polyVerts must already be in world
+                // coordinates.
+                Vector4[] projected = Project(polyVerts);
 
                 // Convert the transformed verts into an array of screen points
                 Point[] screenPoints = GetScreenPointArray(polyVerts.Length);
@@ -339,7 +331,7 @@ namespace BridaLor.Graphics3D
                 for (int i = 0; i < screenPoints.Length; i++)
                 {
                     ref Point screenPoint = ref screenPoints[i];
-                    screenPoint = viewPort.ViewToWindow(projected[i].X, projected[i].Y);
+                    screenPoint = new Point((int)projected[i].X, (int)projected[i].Y);
                 }
 
                 Pen pen = (style == HighlightStyle.Primary) ? highlightPenPrimary : highlightPenSecondary;
